@@ -30,7 +30,7 @@ namespace Aip.Service.Aip
 
             // The MSAL cache is persisted to a file named AIPGateway.Cache beside the executing
             // assembly. The constructor blocks until the cache helper is created.
-            var storageProperties = new StorageCreationPropertiesBuilder("AIPGateway.Cache", Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)).Build();
+            var storageProperties = new StorageCreationPropertiesBuilder("AIPGateway.Cache", Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)).WithLinuxUnprotectedFile().Build();
             var msalCacheHelper = MsalCacheHelper.CreateAsync(storageProperties).GetAwaiter().GetResult();
 
             var options = new ConfidentialClientApplicationOptions

@@ -1,5 +1,21 @@
+using Microsoft.InformationProtection;
+
 namespace Aip.Service.Aip.Models
 {
+    /// <summary>
+    /// A sensitivity label of the tenant, as AipUtils.LabelToAip converts it.
+    /// </summary>
+    public class AipLabel
+    {
+        public string Id { get; set; } = string.Empty;
+        public string Name { get; set; } = string.Empty;
+        public int Sensitivity { get; set; }
+        public string Description { get; set; } = string.Empty;
+        public bool IsActive { get; set; }
+        public ActionSource ActionSource { get; set; }
+        public List<AipLabel> Children { get; set; } = new List<AipLabel>();
+    }
+
     #region API_AIP_LableActionSource
 
     /// <summary>
