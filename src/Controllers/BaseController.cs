@@ -4,6 +4,7 @@ using Aip.Service.Aip.Models;
 using Aip.Service.Exceptions;
 using Aip.Service.Models.Response;
 using Aip.Service.Repositories;
+using Aip.Service.Services.Interfaces;
 
 namespace Aip.Service.Controllers
 {
@@ -84,6 +85,20 @@ namespace Aip.Service.Controllers
         }
 
         /// <summary>
+        /// Checks the API key for the permission that apiId stands for, throws the validation error
+        /// when it fails, and returns a new apiGuid for the request.
+        /// </summary>
+        protected string CheckApiKey(IApiAuthService apiAuthService, string apiKey, int apiId)
+        {
+            int errorNo = apiAuthService.CheckApiKeyValidation(HttpContext, apiKey, apiId);
+            if (errorNo != 0)
+            {
+                throw ResponseApiKeyValidationError(HttpContext, errorNo);
+            }
+            return Guid.NewGuid().ToString();
+        }
+
+        /// <summary>
         /// HttpContext에 API응답결과를 설정하고 Json포멧의 응답 데이터를 반환함
         /// </summary>
         /// <param name="context">HttpContext</param>
@@ -97,6 +112,17 @@ namespace Aip.Service.Controllers
             context.Items[GlobalConstants.API_RESULT_MESSAGE] = response.errorCode == 0 ? GlobalConstants.API_RESULT_SUCCESS : response.errorMessage;
 
             return new ApiResponseModel<GeneralResponse> { success = (response.errorCode != 0) ? false : true, errorCode = response.errorCode, errorMessage = response.errorCode == 0 ? GlobalConstants.API_RESULT_SUCCESS : response.errorMessage, result = response };
+        }
+
+        /// <summary>
+        /// List results always succeed; the list is the result.
+        /// </summary>
+        protected ApiResponseModel<List<T>> ResponseSuccess<T>(HttpContext context, List<T> response)
+        {
+            context.Items[GlobalConstants.API_RESULT_CODE] = 0;
+            context.Items[GlobalConstants.API_RESULT_MESSAGE] = GlobalConstants.API_RESULT_SUCCESS;
+
+            return new ApiResponseModel<List<T>> { success = true, errorCode = 0, errorMessage = GlobalConstants.API_RESULT_SUCCESS, result = response };
         }
 
         protected ApiResponseModel<ResponseInfo> ResponseSuccess(HttpContext context, ResponseInfo response)

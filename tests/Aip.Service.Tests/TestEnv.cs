@@ -68,17 +68,26 @@ public static class TestEnv
         return dir.FullName;
     }
 
+    /// <summary>The settings that the MIP stand-in needs, as TB_AIP_CONFIG keys and values.</summary>
+    public static readonly Dictionary<string, string> Config = new()
+    {
+        ["AppName"] = "Aip.Service.Tests",
+        ["AppVersion"] = "1.0",
+        ["ClientId"] = "00000000-0000-0000-0000-000000000001",
+        ["TenantId"] = "00000000-0000-0000-0000-000000000002",
+        ["SecretValue"] = "unused-by-the-stand-in",
+        ["LoginType"] = "authLoginId",
+        ["EMail"] = "service@example.com",
+        ["MipData"] = Path.Combine(RepoRoot, "stubs/Mip/data"),
+    };
+
     public static AipSettings Settings()
     {
         var settings = new AipSettings();
-        settings.SetValue("AppName", "Aip.Service.Tests");
-        settings.SetValue("AppVersion", "1.0");
-        settings.SetValue("ClientId", "00000000-0000-0000-0000-000000000001");
-        settings.SetValue("TenantId", "00000000-0000-0000-0000-000000000002");
-        settings.SetValue("SecretValue", "unused-by-the-stand-in");
-        settings.SetValue("LoginType", "authLoginId");
-        settings.SetValue("EMail", "service@example.com");
-        settings.SetValue("MipData", Path.Combine(RepoRoot, "stubs/Mip/data"));
+        foreach (var (key, value) in Config)
+        {
+            settings.SetValue(key, value);
+        }
         return settings;
     }
 
