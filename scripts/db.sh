@@ -3,7 +3,7 @@
 # db/schema.sql, owned by the role aip.
 set -euo pipefail
 cd "$(dirname "$0")/.."
-command -v pg_lsclusters >/dev/null || { apt-get update && apt-get install -y postgresql; }
+command -v pg_lsclusters >/dev/null || { apt-get update && DEBIAN_FRONTEND=noninteractive apt-get install -y postgresql; }
 read -r version cluster _ status _ < <(pg_lsclusters -h | head -n 1)
 [ "$status" = online ] || pg_ctlcluster "$version" "$cluster" start
 su postgres -c "psql -v ON_ERROR_STOP=1 -q" <<SQL

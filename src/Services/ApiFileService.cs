@@ -174,9 +174,10 @@ namespace Aip.Service.Services
         }
 
         /// <summary>
-        /// MultipartFile을 암호화 한다.
+        /// Saves the upload into SourceFileDir, runs the job on it and deletes the saved upload,
+        /// whatever the outcome.
         /// </summary>
-        public async Task<ResponseFile> EncryptFile(IFormFile file, RequestBase baseReq)
+        private async Task<ResponseFile> RunUploadJob(IFormFile file, RequestBase baseReq, Func<RequestFile, Task<ResponseFile>> job)
         {
             var check = ValidateMultipartFile(file, baseReq.apiGuid);
             try
@@ -186,17 +187,7 @@ namespace Aip.Service.Services
                     return new ResponseFile { errorCode = check.errorCode, errorMessage = check.errorMessage, dispFileName = check.dispFileName };
                 }
 
-                var req = new RequestFileSet
-                {
-                    apiKey = baseReq.apiKey,
-                    email = baseReq.email,
-                    apiGuid = baseReq.apiGuid,
-                    decryptKey = string.Empty,
-                    file = new RequestFile { dispFileName = check.dispFileName, realFileName = check.saveFileName },
-                    aipGuid = _aipConfigService.aipSetting.SetLabelId,
-                    comment = "EncryptFile"
-                };
-                return await SetLabel(req);
+                return await job(new RequestFile { dispFileName = check.dispFileName, realFileName = check.saveFileName });
             }
             catch (Exception e)
             {
@@ -209,37 +200,36 @@ namespace Aip.Service.Services
         }
 
         /// <summary>
+        /// MultipartFile을 암호화 한다.
+        /// </summary>
+        public Task<ResponseFile> EncryptFile(IFormFile file, RequestBase baseReq)
+        {
+            return RunUploadJob(file, baseReq, requestFile => SetLabel(new RequestFileSet
+            {
+                apiKey = baseReq.apiKey,
+                email = baseReq.email,
+                apiGuid = baseReq.apiGuid,
+                decryptKey = string.Empty,
+                file = requestFile,
+                aipGuid = _aipConfigService.aipSetting.SetLabelId,
+                comment = "EncryptFile"
+            }));
+        }
+
+        /// <summary>
         /// MultipartFile을 복호화 한다.
         /// </summary>
-        public async Task<ResponseFile> DecryptFile(IFormFile file, RequestBase baseReq)
+        public Task<ResponseFile> DecryptFile(IFormFile file, RequestBase baseReq)
         {
-            var check = ValidateMultipartFile(file, baseReq.apiGuid);
-            try
+            return RunUploadJob(file, baseReq, requestFile => DelLabel(new RequestFileDel
             {
-                if (check.errorCode != 0)
-                {
-                    return new ResponseFile { errorCode = check.errorCode, errorMessage = check.errorMessage, dispFileName = check.dispFileName };
-                }
-
-                var req = new RequestFileDel
-                {
-                    apiKey = baseReq.apiKey,
-                    email = baseReq.email,
-                    apiGuid = baseReq.apiGuid,
-                    decryptKey = string.Empty,
-                    file = new RequestFile { dispFileName = check.dispFileName, realFileName = check.saveFileName },
-                    comment = "DecryptFile"
-                };
-                return await DelLabel(req);
-            }
-            catch (Exception e)
-            {
-                return ResponseFileException(e, file.FileName);
-            }
-            finally
-            {
-                FileUtils.DeleteFile(_aipConfigService.GetRequestFileName(check.saveFileName));
-            }
+                apiKey = baseReq.apiKey,
+                email = baseReq.email,
+                apiGuid = baseReq.apiGuid,
+                decryptKey = string.Empty,
+                file = requestFile,
+                comment = "DecryptFile"
+            }));
         }
     }
 }

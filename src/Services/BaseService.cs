@@ -83,7 +83,7 @@ namespace Aip.Service.Services
             {
                 check.dispFileName = FileUtils.GetFileNameWithoutExtension(realFileName) + newFileExt;
             }
-            check.actualFileName = _aipConfigService.GetActualFileName(FileUtils.GetFileNameWithoutExtension(realFileName) + newFileExt);
+            check.actualFileName = _aipConfigService.GetActualFileName(FileUtils.GetFileNameWithoutExtension(isStream ? reqFileName : realFileName) + newFileExt);
 
             return check;
         }

@@ -209,17 +209,17 @@ namespace Microsoft.InformationProtection.File
             _state.ProtectionFromLabel = false;
         }
 
-        public async Task<bool> CommitAsync(string outputFilePath)
+        public Task<bool> CommitAsync(string outputFilePath)
         {
             using var output = System.IO.File.Create(outputFilePath);
             if (_state.LabelId != null || _state.TemplateId != null)
             {
-                await output.WriteAsync(Magic);
-                await output.WriteAsync(JsonSerializer.SerializeToUtf8Bytes(_state));
+                output.Write(Magic);
+                output.Write(JsonSerializer.SerializeToUtf8Bytes(_state));
                 output.WriteByte((byte)'\n');
             }
-            await output.WriteAsync(_content);
-            return true;
+            output.Write(_content);
+            return Task.FromResult(true);
         }
     }
 }

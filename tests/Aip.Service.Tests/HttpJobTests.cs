@@ -164,6 +164,16 @@ public class HttpJobTests : IClassFixture<ServiceFixture>
     }
 
     [Fact]
+    public async Task StreamJobsAtOnce_EachGetBackTheirOwnFile()
+    {
+        var inputs = Enumerable.Range(0, 12).Select(i => Enumerable.Repeat((byte)i, 200_000).ToArray()).ToList();
+
+        var outputs = await Task.WhenAll(inputs.Select(input => Job("Stream", "RemoveProtection", input)));
+
+        Assert.Equal(inputs, outputs.Select(o => o.Output));
+    }
+
+    [Fact]
     public async Task FileSetLabels_LabelsEachFile_AndAnswersAMissingOneWith101()
     {
         File.WriteAllBytes(_service.SourceDir + "one.txt", Original);
