@@ -86,11 +86,12 @@ namespace Aip.Service.Aip.Serivces
 
         private static AipFileInfo GetFileInfo(IFileHandler handler, long fileSize)
         {
+            var content = handler.Label;
             return new AipFileInfo
             {
                 FileSize = fileSize,
-                Content = handler.Label,
-                Label = handler.Label?.Label,
+                Content = content,
+                Label = content?.Label,
                 Protection = handler.Protection
             };
         }
