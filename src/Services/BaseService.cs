@@ -38,8 +38,8 @@ namespace Aip.Service.Services
 
         /// <summary>
         /// Checks a request and returns the file paths to use. A stream request's name is built
-        /// from apiGuid and needs no existing file. Otherwise realFileName must already exist.
-        /// Failures return codes 82, 101 or 102.
+        /// from apiGuid and needs no existing file. Otherwise realFileName must be a plain name in
+        /// SourceFileDir and already exist. Failures return codes 82, 101 or 102.
         /// </summary>
         protected CheckAip CheckAipRequest(string apiGuid, string dispFileName, string realFileName, bool isStream, int aipJobType)
         {
@@ -55,6 +55,10 @@ namespace Aip.Service.Services
             }
             else
             {
+                if (!IsPlainFileName(realFileName))
+                {
+                    return new CheckAip(82, "파일 이름에 유효 하지 않은 경로가 포함 되어 있습니다.", dispFileName);
+                }
                 reqFileName = _aipConfigService.GetRequestFileName(realFileName);
                 if (!FileUtils.IsExists(reqFileName)) // exist
                 {

@@ -174,15 +174,17 @@ public class HttpJobTests : IClassFixture<ServiceFixture>
     }
 
     [Fact]
-    public async Task FileSetLabels_LabelsEachFile_AndAnswersAMissingOneWith101()
+    public async Task FileSetLabels_LabelsEachFile_AndAnswersAMissingOneWith101_AndOneOutsideTheSourceFolderWith82()
     {
         File.WriteAllBytes(_service.SourceDir + "one.txt", Original);
-        var body = new { apiKey = ServiceFixture.ApiKey, email = "user@example.com", aipGuid = TestEnv.PublicLabel, files = new[] { new { dispFileName = "one.txt", realFileName = "one.txt" }, new { dispFileName = "two.txt", realFileName = "missing.txt" } } };
+        File.WriteAllBytes(_service.SourceDir + "../outside.txt", Original);
+        var body = new { apiKey = ServiceFixture.ApiKey, email = "user@example.com", aipGuid = TestEnv.PublicLabel, files = new[] { new { dispFileName = "one.txt", realFileName = "one.txt" }, new { dispFileName = "two.txt", realFileName = "missing.txt" }, new { dispFileName = "three.txt", realFileName = "../outside.txt" } } };
 
         var results = (await Read(await _service.Client.PostAsJsonAsync("/api/File/SetLabels", body))).GetProperty("result");
 
         Assert.Equal(TestEnv.PublicLabel, Field(results[0], "newFileLabelGuid"));
         Assert.Equal(101, results[1].GetProperty("errorCode").GetInt32());
+        Assert.Equal(82, results[2].GetProperty("errorCode").GetInt32());
     }
 
     [Fact]
